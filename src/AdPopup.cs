@@ -1,5 +1,4 @@
 using DG.Tweening;
-using MobileNativePopups;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Advertisements;

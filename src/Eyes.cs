@@ -18,7 +18,7 @@ public class Eyes : MonoBehaviour
         gameObject.OnEnableAsObservable().StartWith(Unit.Default).SelectMany(_ => Observable.Interval(System.TimeSpan.FromMilliseconds(1000)).TakeUntilDisable(this).Select(__ => Random.value))
     .Where(r => r > 0.4f)
     .SelectMany(_ => Observable.Range(0, times.Length)
-        .Select(i => Observable.Return(sprites[(int)times[i].x]).Delay(System.TimeSpan.FromMilliseconds(times[i].y))).ToList())
+        .Select(i => Observable.Return(sprites[(int)times[i].x]).Delay(System.TimeSpan.FromMilliseconds(times[i].y))))
     .Merge()
     .Subscribe(s=>eyes.sprite = s);
     }

@@ -17,7 +17,6 @@ public class Game : MonoBehaviour
     public static Game instance;
 
     [Header("Контроллеры")]
-    public RxPopup rxPopup;
     public VSharedPreferences preferences;
     public GameMode gameMode;
 
@@ -75,6 +74,7 @@ public class Game : MonoBehaviour
             int value = 0;
             if (int.TryParse(preferences.getPreferences("choose" + num), out value) && value == 1)
             {
+                openedFromPrefs.Add(num - 1);
                 if (num == 13) PlayerPrefs.SetInt("sound_1_3", 1);
                 if (num == 14) PlayerPrefs.SetInt("sound_1_4", 1);
                 if (num == 15) PlayerPrefs.SetInt("sound_1_5", 1);
@@ -151,12 +151,12 @@ public class Game : MonoBehaviour
             // Drops any earlier ad subscription, so repeated taps on locked items leave only one
             // result handler.
             adsDisposible.Clear();
-            rxPopup.init(0, 0);
+            AdPopup.Show();
             // Take(1) means only the first ad result counts. A skipped or failed ad leaves the
             // item locked.
-            rxPopup.getResult.Take(1).Where(r => r == ShowResult.Finished).Subscribe(_ =>
+            AdPopup.Result.Take(1).Where(r => r == ShowResult.Finished).Subscribe(_ =>
             {
-                rxPopup.gameObject.SetActive(false);
+                AdPopup.Close();
                 // Uses the field choose, which is read when the ad finishes. It is the last button
                 // tapped.
                 PlayerPrefs.SetInt("item" + choose, 1);

@@ -1,0 +1,31 @@
+// Stand-in for the UnityAndroidExtras plugin: it prints the device's toasts, dialogs and share
+// sheet; the host answers an open dialog with Answer.
+using System;
+
+public class UnityAndroidExtras
+{
+    public static UnityAndroidExtras instance = new UnityAndroidExtras();
+    public static event Action onAlertViewButtonClicked, onAlertViewNegativeButtonClicked;
+
+    /// <summary>The buttons of the open dialog, or null.</summary>
+    public string[] dialog;
+
+    public void Init() { }
+
+    public void makeToast(string text, int length) => Console.WriteLine("toast: " + text);
+
+    public void shareTextWithImage(string text, string imagePath) => Console.WriteLine($"share sheet: {text} + {imagePath}");
+
+    public void alert(string text, params string[] buttons)
+    {
+        dialog = buttons;
+        Console.WriteLine($"dialog: {text} [{string.Join("] [", buttons)}]");
+    }
+
+    /// <summary>The user presses the open dialog's first button (0) or its second (1).</summary>
+    public void Answer(int button)
+    {
+        dialog = null;
+        (button == 0 ? onAlertViewButtonClicked : onAlertViewNegativeButtonClicked)?.Invoke();
+    }
+}
