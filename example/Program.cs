@@ -7,7 +7,7 @@ using System.Linq;
 using UnityEngine;
 
 var game = Scene.Build();
-Console.WriteLine("actions: tap NAME | hold NAME SECONDS | back | wait SECONDS | hear FILE.wav | a dialog's button");
+Console.WriteLine("actions: see README.md");
 State();
 for (string line; !Engine.quit && (line = Console.ReadLine()?.Trim()) != null; State())
 {
@@ -41,9 +41,7 @@ void State()
     if (Engine.quit) return;
     var screens = new[] { game.menuCanvasGroup, game.chooseCanvasGroup, game.gameCanvasGroup }.Where(s => s.gameObject.activeSelf)
         .Select(s => s.alpha < 1f ? $"{s.name} (alpha {s.alpha:0.00})" : s.name);
-    var panel = !game.gameCanvasGroup.gameObject.activeSelf ? "" : game.gameMode.soundModeObj.activeSelf ? ": sound mode"
-        : game.gameMode.play.alpha > 0f ? ": play panel" : ": record panel";
-    Console.WriteLine($"[screen: {string.Join(", ", screens)}{panel}{(AdPopup.instance.gameObject.activeSelf ? "; popup open" : "")}]");
+    Console.WriteLine($"[screen: {string.Join(", ", screens)}{(AdPopup.instance.gameObject.activeSelf ? "; popup open" : "")}]");
 }
 
 // The first channel of a 16-bit PCM WAV file's data chunk, as samples from -1 to 1.

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the tweens and sequences that this scene makes. They move
-// their values over the engine stand-in's game time, which steps the playing ones each frame.
+// their values linearly over the engine stand-in's game time, which steps the playing ones each frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,14 +8,13 @@ using UnityEngine.UI;
 
 namespace DG.Tweening;
 
-public enum Ease { Unset, Linear, OutQuad }
+public enum Ease { Unset, Linear }
 
 public class Tween
 {
     internal float duration, position;
     internal int loops = 1;
     internal bool playing = true, backwards, autoKill = true, started, completed;
-    internal Ease ease = Ease.OutQuad;
     internal Action begin, onStart, onComplete;
     internal Action<float> apply;
 
@@ -46,18 +45,14 @@ public class Tween
         onComplete?.Invoke();
     }
 
-    internal float Eval(float t) => duration <= 0 ? 1f : ease == Ease.Linear ? t / duration : t / duration * (2 - t / duration);
+    internal float Eval(float t) => duration <= 0 ? 1f : t / duration;
 
     internal virtual void Goto(float t) => apply(Eval(t));
 }
 
-public class Tweener : Tween { }
-
 public class Sequence : Tween
 {
     readonly List<(float at, Tween tween)> items = new List<(float, Tween)>();
-
-    internal Sequence() => ease = Ease.Linear;
 
     public Sequence Insert(float atPosition, Tween tween)
     {
@@ -93,17 +88,17 @@ public static class DOTween
         return tween;
     }
 
-    internal static Tweener To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
+    internal static Tween To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
     {
         var start = Vector3.zero;
-        return Add(new Tweener { duration = duration, begin = () => start = getter(), apply = p => setter(start + (endValue - start) * p) });
+        return Add(new Tween { duration = duration, begin = () => start = getter(), apply = p => setter(start * (1 - p) + endValue * p) });
     }
 }
 
 public static class TweenExtensions
 {
     public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-    public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+    public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
     public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
     public static T OnStart<T>(this T t, Action action) where T : Tween { t.onStart = action; return t; }
     public static T OnComplete<T>(this T t, Action action) where T : Tween { t.onComplete = action; return t; }
@@ -117,12 +112,12 @@ public static class TweenExtensions
         if (t != null) DOTween.tweens.Remove(t);
     }
 
-    public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+    public static Tween DOFade(this CanvasGroup target, float endValue, float duration) =>
         DOTween.To(() => new Vector3(target.alpha, 0, 0), v => target.alpha = v.x, new Vector3(endValue, 0, 0), duration);
 
-    public static Tweener DOFade(this Image target, float endValue, float duration) =>
+    public static Tween DOFade(this Image target, float endValue, float duration) =>
         DOTween.To(() => new Vector3(target.color.a, 0, 0), v => target.color.a = v.x, new Vector3(endValue, 0, 0), duration);
 
-    public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
+    public static Tween DOScale(this Transform target, Vector3 endValue, float duration) =>
         DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration);
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace UniRx;
 
-public enum FrameCountType { Update, FixedUpdate, EndOfFrame }
+public enum FrameCountType { Update }
 
 public static partial class Observable
 {

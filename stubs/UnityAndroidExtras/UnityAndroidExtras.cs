@@ -7,7 +7,6 @@ public class UnityAndroidExtras
     public static UnityAndroidExtras instance = new UnityAndroidExtras();
     public static event Action onAlertViewButtonClicked, onAlertViewNegativeButtonClicked;
 
-    /// <summary>The buttons of the open dialog, or null.</summary>
     public string[] dialog;
 
     public void Init() { }
@@ -22,7 +21,7 @@ public class UnityAndroidExtras
         Console.WriteLine($"dialog: {text} [{string.Join("] [", buttons)}]");
     }
 
-    /// <summary>The user presses the open dialog's first button (0) or its second (1).</summary>
+    // The user presses the open dialog's first button (0) or its second (1).
     public void Answer(int button)
     {
         dialog = null;

@@ -15,7 +15,6 @@ public record struct Vector3(float x, float y, float z)
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-    public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 }
 

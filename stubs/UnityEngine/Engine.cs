@@ -26,7 +26,6 @@ public static class Engine
         foreach (var root in Roots().Where(o => o.activeSelf)) Activate(root, true);
     }
 
-    /// <summary>Destroys the scene and resets game time, the scheduler and the tweens.</summary>
     public static void Reset()
     {
         foreach (var root in Roots()) Destroy(root);
@@ -64,7 +63,7 @@ public static class Engine
         Input.down = KeyCode.None;
     }
 
-    /// <summary>The shown object of that name, unless a CanvasGroup above it blocks raycasts.</summary>
+    // The shown object of that name, unless a CanvasGroup above it blocks raycasts.
     public static GameObject Hit(string name)
     {
         var hit = GameObject.Find(name);
@@ -114,7 +113,6 @@ public static class Engine
 
     static IEnumerable<GameObject> Subtree(GameObject go) => go.transform.children.SelectMany(c => Subtree(c.gameObject)).Prepend(go);
 
-    /// <summary>Calls a script's magic method, private as they are; what it throws is printed.</summary>
     static void Call(MonoBehaviour behaviour, string method)
     {
         try

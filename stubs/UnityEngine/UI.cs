@@ -19,7 +19,6 @@ namespace UnityEngine.Events
 
     public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
 
-    /// <summary>A click calls the scene's persistent listeners that are not Off, then the runtime ones.</summary>
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>(), persistent = new List<UnityAction>();
@@ -30,7 +29,7 @@ namespace UnityEngine.Events
         public int GetPersistentEventCount() => persistent.Count;
         public void SetPersistentListenerState(int index, UnityEventCallState state) => states[index] = state;
 
-        /// <summary>A listener that the scene sets (the inspector's), added by the host.</summary>
+        // A listener that the scene sets (the inspector's), added by the host.
         public void AddPersistentListener(UnityAction call)
         {
             persistent.Add(call);
