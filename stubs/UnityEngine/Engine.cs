@@ -88,14 +88,26 @@ public static class Engine
     {
         foreach (var behaviour in go.components.OfType<MonoBehaviour>().ToList())
             if (on) Enable(behaviour);
-            else if (behaviour.enabledNow && !(behaviour.enabledNow = false)) Call(behaviour, "OnDisable");
+            else if (behaviour.enabledNow)
+            {
+                behaviour.enabledNow = false;
+                Call(behaviour, "OnDisable");
+            }
         foreach (var child in go.transform.children.ToList().Where(c => c.gameObject.activeSelf)) Activate(child.gameObject, on);
     }
 
     internal static void Enable(MonoBehaviour behaviour)
     {
-        if (!behaviour.awake && (behaviour.awake = true)) Call(behaviour, "Awake");
-        if (!behaviour.enabledNow && behaviour.gameObject.activeInHierarchy && (behaviour.enabledNow = true)) Call(behaviour, "OnEnable");
+        if (!behaviour.awake)
+        {
+            behaviour.awake = true;
+            Call(behaviour, "Awake");
+        }
+        if (!behaviour.enabledNow && behaviour.gameObject.activeInHierarchy)
+        {
+            behaviour.enabledNow = true;
+            Call(behaviour, "OnEnable");
+        }
     }
 
     internal static void Destroy(GameObject go)
