@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening;
 
-public enum Ease { Unset, Linear }
+public enum Ease { Unset }
 
 public class Tween
 {

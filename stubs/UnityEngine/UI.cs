@@ -17,7 +17,7 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+    public enum UnityEventCallState { Off, RuntimeOnly }
 
     public class UnityEvent
     {
