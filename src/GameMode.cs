@@ -147,7 +147,7 @@ public class GameMode : MonoBehaviour
 
             // Restores the idle sprite when the clip ends or any other button is pressed,
             // whichever comes first. StartWith shows the pressed sprite at once.
-            Observable.Merge(Observable.Timer(TimeSpan.FromSeconds(audio.clip.length)).AsUnitObservable(), buttonPressed)
+            Observable.Merge(Observable.Timer(TimeSpan.FromSeconds(audio.clip.length / audio.pitch)).AsUnitObservable(), buttonPressed)
             .Take(1)
             .Select(__ => idlePlaySprite)
             .StartWith(() => playBtn.spriteState.pressedSprite)
