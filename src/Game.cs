@@ -86,9 +86,7 @@ public class Game : MonoBehaviour
 
         for (int i = 0; i < openItemL.Count; i++)
         {
-            // Copy the loop index so the lambda captures this pass's value, not the loop variable.
-            int index = i;
-            if (openItemL[i] || PlayerPrefs.GetInt("item" + i, 0) == 1 || openedFromPrefs.Any(x => x == index))
+            if (openItemL[i] || PlayerPrefs.GetInt("item" + i, 0) == 1 || openedFromPrefs.Any(x => x == i))
                 openItemL[i] = true;
             else
                 openItemL[i] = false;
@@ -127,7 +125,7 @@ public class Game : MonoBehaviour
 
         for (int i = 0; i < btnChooseL.Count; i++)
         {
-            // Per-button copy of the index for the closure, as in loadOpenItem.
+            // Per-button copy of the index, as the closure runs after the loop.
             int ii = i;
             btnChooseL[i].OnClickAsObservable().Subscribe(_ =>
             {
