@@ -85,9 +85,7 @@ public class GameMode : MonoBehaviour
         // The first run of digits in the button name is the index into commands. A name with no
         // digits makes int.Parse throw.
         var id = int.Parse(new System.Text.RegularExpressions.Regex("\\d+").Match(button.name).Value);
-        var clip = commands[id];
-        var sprite = button.image.sprite;
-        audio.PlayOneShot(clip);
+        audio.PlayOneShot(commands[id]);
     }
 
     public void VoiceCatSelectOnResult(Button button)
@@ -204,10 +202,10 @@ public class GameMode : MonoBehaviour
 
                 y *= counter == 0 ? 1f : -1f;
                 pointTrans.localPosition = new Vector3(pointTrans.localPosition.x, y, pointTrans.localPosition.z);
-                pathLine.v3List.Add(pointTrans.transform.localPosition);
+                pathLine.v3List.Add(pointTrans.localPosition);
                 // Adds a duplicate when the list holds fewer than two points, so the line has two
                 // points from the start.
-                if (pathLine.v3List.Count < 2) pathLine.v3List.Add(pointTrans.transform.localPosition);
+                if (pathLine.v3List.Count < 2) pathLine.v3List.Add(pointTrans.localPosition);
                 if (pathLine.v3List.Count > pointCount) pathLine.v3List.RemoveAt(0);
                 if (lineRend.positionCount < pointCount) lineRend.positionCount++;
 
